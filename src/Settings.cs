@@ -84,18 +84,18 @@ namespace TurkishDictionary
 		private static SettingsClass Deserialize()
 		{
 			SettingsClass objectIn = null;
+			FileStream streamIn = null;
 
 			try
 			{
 				// A missing, short or unreadable file lands in the catch and yields defaults.
-				FileStream streamIn = new FileStream(fileName, FileMode.Open);
+				streamIn = new FileStream(fileName, FileMode.Open);
 				BinaryReader reader = new BinaryReader(streamIn);
 				objectIn = new SettingsClass();
 				objectIn.MouseButton = reader.ReadInt32();
 				objectIn.KeyboardKey = reader.ReadInt32();
 				objectIn.AlwaysOnTop = reader.ReadBoolean();
 				objectIn.StartWithWindows = reader.ReadBoolean();
-				streamIn.Close();
 			}
 			catch (Exception ex)
 			{
@@ -103,6 +103,13 @@ namespace TurkishDictionary
 				System.Console.WriteLine(ex);
 
 				objectIn = new SettingsClass();
+			}
+			finally
+			{
+				if (streamIn != null)
+				{
+					streamIn.Close();
+				}
 			}
 
 			return objectIn;
@@ -120,7 +127,7 @@ namespace TurkishDictionary
 			// A negative value from defaults or a failed read means no saved hotkey.
 			if(settingsObject.KeyboardKey >= 0 && settingsObject.MouseButton >= 0)
 			{
-				SetHotkeys(settingsObject.KeyboardKey, settingsObject.MouseButton);
+				SetHotkeys(settingsObject.KeyboardKey, settingsObject.MouseButton, true);
 			}
 			else
 			{

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Windows.Forms;
 using Microsoft.Win32;
 using TurkishDictionary;
 using Xunit;
@@ -20,15 +21,20 @@ namespace TurkishDictionary.Tests
 		private string directory = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 		private object oldRunValue = Registry.CurrentUser.OpenSubKey(RunKey).GetValue("TurkishDictionary");
 		private MainWindow mainWindow;
+		private StringWriter console = new StringWriter();
+		private TextWriter oldConsole = Console.Out;
 
 		public SettingsTests()
 		{
 			Directory.CreateDirectory(directory);
 			Directory.SetCurrentDirectory(directory);
+			Console.SetOut(console);
+			Registry.CurrentUser.OpenSubKey(RunKey, true).DeleteValue("TurkishDictionary", false);
 		}
 
 		public void Dispose()
 		{
+			Console.SetOut(oldConsole);
 			if (mainWindow != null)
 			{
 				mainWindow.Dispose();
@@ -68,6 +74,109 @@ namespace TurkishDictionary.Tests
 			Assert.Equal(1, Settings.MouseButton);
 			Assert.False(mainWindow.TopMost);
 			Assert.False(Settings.StartWithWindows);
+		}
+
+		private object RunValue()
+		{
+			return Registry.CurrentUser.OpenSubKey(RunKey).GetValue("TurkishDictionary");
+		}
+
+		private SettingsWindow OpenSettingsWindow()
+		{
+			SettingsWindow window = new SettingsWindow();
+			window.Show();
+			return window;
+		}
+
+		private void Click(SettingsWindow window, string buttonName)
+		{
+			((Button)window.Controls[buttonName]).PerformClick();
+		}
+
+		private void SaveSettingsFile(int mouse, int keyboard, bool alwaysOnTop, bool startWithWindows)
+		{
+			BinaryWriter writer = new BinaryWriter(File.Create("settings.dat"));
+			writer.Write(mouse);
+			writer.Write(keyboard);
+			writer.Write(alwaysOnTop);
+			writer.Write(startWithWindows);
+			writer.Close();
+		}
+
+		[Fact]
+		public void StartWithSavedSettingsFileAppliesItAndSettingsWindowShowsIt()
+		{
+			SaveSettingsFile(4, 4, true, true);
+			Start();
+
+			Assert.True(mainWindow.TopMost);
+			Assert.Equal(Application.ExecutablePath, RunValue());
+			Assert.Contains("GetWord: hotkey capture on, modifiers 4, key 4", console.ToString());
+
+			SettingsWindow window = OpenSettingsWindow();
+			Assert.True(((CheckBox)window.Controls["alwaysOnTopCheckbox"]).Checked);
+			Assert.True(((CheckBox)window.Controls["startWithWindowsCheckbox"]).Checked);
+			Assert.Equal("Shift", window.Controls["hotkeySelectKeyboard"].Text);
+			Assert.Equal("Middle Click", window.Controls["hotkeySelectMouse"].Text);
+			window.Dispose();
+		}
+
+		[Fact]
+		public void OkAppliesAllFourAndNextStartRestoresThem()
+		{
+			Start();
+			SettingsWindow window = OpenSettingsWindow();
+			Assert.Equal("Alt", window.Controls["hotkeySelectKeyboard"].Text);
+			Assert.Equal("Left Click", window.Controls["hotkeySelectMouse"].Text);
+			((CheckBox)window.Controls["alwaysOnTopCheckbox"]).Checked = true;
+			((CheckBox)window.Controls["startWithWindowsCheckbox"]).Checked = true;
+			((ComboBox)window.Controls["hotkeySelectKeyboard"]).SelectedIndex = 1;
+			((ComboBox)window.Controls["hotkeySelectMouse"]).SelectedIndex = 1;
+			Click(window, "okButton");
+
+			Assert.True(mainWindow.TopMost);
+			Assert.Equal(Application.ExecutablePath, RunValue());
+			Assert.Contains("GetWord: hotkey capture off, modifiers 1, key 1" + Environment.NewLine + "GetWord: hotkey capture on, modifiers 2, key 2", console.ToString());
+
+			console.GetStringBuilder().Length = 0;
+			Start();
+			Assert.True(mainWindow.TopMost);
+			Assert.Equal(2, Settings.KeyboardKey);
+			Assert.Equal(2, Settings.MouseButton);
+			Assert.Contains("GetWord: hotkey capture on, modifiers 2, key 2", console.ToString());
+
+			window = OpenSettingsWindow();
+			((CheckBox)window.Controls["startWithWindowsCheckbox"]).Checked = false;
+			Click(window, "okButton");
+			Assert.Null(RunValue());
+		}
+
+		[Fact]
+		public void CancelChangesNothing()
+		{
+			Start();
+			SettingsWindow window = OpenSettingsWindow();
+			((CheckBox)window.Controls["alwaysOnTopCheckbox"]).Checked = true;
+			((CheckBox)window.Controls["startWithWindowsCheckbox"]).Checked = true;
+			((ComboBox)window.Controls["hotkeySelectKeyboard"]).SelectedIndex = 2;
+			Click(window, "cancelButton");
+
+			Assert.False(mainWindow.TopMost);
+			Assert.Null(RunValue());
+			Assert.Equal(1, Settings.KeyboardKey);
+			Assert.False(File.Exists("settings.dat"));
+		}
+
+		[Fact]
+		public void ShortSettingsFileGivesDefaultsAndNextSaveSucceeds()
+		{
+			File.WriteAllBytes("settings.dat", new byte[] { 2, 0 });
+			Start();
+			Assert.Equal(1, Settings.KeyboardKey);
+			Assert.Equal(1, Settings.MouseButton);
+
+			Settings.ApplyAndSerialize(false, false, 1, 1);
+			Assert.Equal(10, new FileInfo("settings.dat").Length);
 		}
 	}
 }
