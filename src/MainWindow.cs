@@ -1,5 +1,9 @@
 using System;
+using System.IO;
+using System.Text;
 using System.Drawing;
+using System.Globalization;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using GetWordLib;
@@ -19,6 +23,15 @@ namespace TurkishDictionary
 		private System.ComponentModel.IContainer components = null;
 
 		private GetWord getWord = null;
+		/// <summary>
+		/// Kept in a field so that the callback lives as long as the capture object holds it.
+		/// </summary>
+		private GetWord.NotifyCallBack captureReadyCallback = null;
+		private CultureInfo turkish = new CultureInfo("tr-TR");
+		/// <summary>
+		/// The word list, keyed by the word in Turkish lower case.
+		/// </summary>
+		private Dictionary<string, string> words = new Dictionary<string, string>();
 
 		protected override void Dispose( bool disposing )
 		{
@@ -82,7 +95,16 @@ namespace TurkishDictionary
 		{
 			InitializeComponent();
 
+			// One "word<TAB>meaning" a line, beside the program.
+			foreach (string line in File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "dictionary.txt"), Encoding.UTF8))
+			{
+				string[] parts = line.Split('\t');
+				words[parts[0].ToLower(turkish)] = parts[1];
+			}
+
 			getWord = new GetWord();
+			captureReadyCallback = new GetWord.NotifyCallBack(this.CaptureReady);
+			getWord.SetCaptureReadyCallback(captureReadyCallback);
 		}
 
 		/// <summary>
@@ -91,6 +113,41 @@ namespace TurkishDictionary
 		public GetWord GetWordInstance()
 		{
 			return getWord;
+		}
+
+		/// <summary>
+		/// Called by the capture library when the hotkey is pressed; wParam holds the screen point
+		/// as x | (y << 16).
+		/// </summary>
+		private int CaptureReady(int wParam, int lParam)
+		{
+			string text;
+			int cursor;
+			if (!getWord.GetString(wParam & 0xFFFF, wParam >> 16, out text, out cursor) || cursor < 0 || cursor >= text.Length || !Char.IsLetter(text[cursor]))
+			{
+				return 0;
+			}
+
+			// The word is the run of letters around the cursor.
+			int start = cursor;
+			while (start > 0 && Char.IsLetter(text[start - 1]))
+			{
+				start--;
+			}
+			int end = cursor;
+			while (end < text.Length && Char.IsLetter(text[end]))
+			{
+				end++;
+			}
+			string word = text.Substring(start, end - start);
+
+			string meaning;
+			if (!words.TryGetValue(word.ToLower(turkish), out meaning))
+			{
+				meaning = "Not found in the word list.";
+			}
+			meaningTextBox.Text = word + Environment.NewLine + meaning;
+			return 1;
 		}
 
 		private void settingsButton_Click(object sender, System.EventArgs e)

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Drawing;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using TurkishDictionary;
@@ -13,7 +14,7 @@ namespace TurkishDictionary.Tests
 	/// Each test starts the program's way in a temporary current directory, with the Run value
 	/// put back as it was found.
 	/// </summary>
-	public class SettingsTests : IDisposable
+	public class JobTests : IDisposable
 	{
 		const string RunKey = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run";
 
@@ -24,7 +25,7 @@ namespace TurkishDictionary.Tests
 		private StringWriter console = new StringWriter();
 		private TextWriter oldConsole = Console.Out;
 
-		public SettingsTests()
+		public JobTests()
 		{
 			Directory.CreateDirectory(directory);
 			Directory.SetCurrentDirectory(directory);
@@ -35,9 +36,9 @@ namespace TurkishDictionary.Tests
 		public void Dispose()
 		{
 			Console.SetOut(oldConsole);
-			if (mainWindow != null)
+			for (int i = Application.OpenForms.Count - 1; i >= 0; i--)
 			{
-				mainWindow.Dispose();
+				Application.OpenForms[i].Dispose();
 			}
 			Directory.SetCurrentDirectory(oldDirectory);
 			Directory.Delete(directory, true);
@@ -177,6 +178,48 @@ namespace TurkishDictionary.Tests
 
 			Settings.ApplyAndSerialize(false, false, 1, 1);
 			Assert.Equal(10, new FileInfo("settings.dat").Length);
+		}
+
+		// Moves the mouse over the character at index, then hands the capture library a Window key
+		// message (down or up) and a left button press, as the program's message loop would.
+		private void PressAt(TextBox box, int index, int keyMessage)
+		{
+			Point point = box.PointToScreen(box.GetPositionFromCharIndex(index));
+			Cursor.Position = new Point(point.X + 1, point.Y + 5);
+			Message key = Message.Create(box.Handle, keyMessage, (IntPtr)Keys.LWin, IntPtr.Zero);
+			Message click = Message.Create(box.Handle, 0x201, IntPtr.Zero, IntPtr.Zero);
+			mainWindow.GetWordInstance().PreFilterMessage(ref key);
+			mainWindow.GetWordInstance().PreFilterMessage(ref click);
+		}
+
+		[Fact]
+		public void CaptureShowsTheWordUnderTheMouseWithItsMeaning()
+		{
+			Start();
+			// Window + left click, as a test can send the Window key but not hold Alt.
+			Settings.SetHotkeys(8, 1);
+			TextBox box = null;
+			foreach (Form form in Application.OpenForms)
+			{
+				if (form != mainWindow)
+				{
+					box = (TextBox)form.Controls[0];
+				}
+			}
+			box.Text = "ve Işık xyz.";
+			Control meaning = mainWindow.Controls["meaningTextBox"];
+
+			PressAt(box, 3, 0x100);
+			Assert.Equal("Işık" + Environment.NewLine + "light", meaning.Text);
+
+			PressAt(box, 7, 0x100);
+			Assert.Equal("Işık" + Environment.NewLine + "light", meaning.Text);
+
+			PressAt(box, 10, 0x100);
+			Assert.Equal("xyz" + Environment.NewLine + "Not found in the word list.", meaning.Text);
+
+			PressAt(box, 0, 0x101);
+			Assert.Equal("xyz" + Environment.NewLine + "Not found in the word list.", meaning.Text);
 		}
 	}
 }
