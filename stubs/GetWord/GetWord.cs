@@ -73,7 +73,8 @@ namespace GetWordLib
 
 			if (m.Msg == buttonMessage && HeldModifiers() == modifiers && captureReady != null)
 			{
-				captureReady(Cursor.Position.X | (Cursor.Position.Y << 16), 0);
+				System.Drawing.Point cursor = Cursor.Position;
+				captureReady(cursor.X | (cursor.Y << 16), 0);
 			}
 			// The click goes on to the window under the mouse.
 			return false;
