@@ -202,9 +202,11 @@ namespace TurkishDictionary
 					{
 						autostart.DeleteValue("TurkishDictionary", false);
 					}
+					autostart.Close();
 				}
 				else
 				{
+					autostart.Close();
 					return;
 				}
 			}
