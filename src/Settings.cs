@@ -196,7 +196,7 @@ namespace TurkishDictionary
 					if (value)
 					{
 						// Stores this executable's path so the tool starts at sign-in.
-						autostart.SetValue("TurkishDictionary", Application.ExecutablePath.ToString());	
+						autostart.SetValue("TurkishDictionary", Application.ExecutablePath);	
 					}
 					else
 					{

@@ -273,10 +273,6 @@ namespace TurkishDictionary
 
 		private void okButton_Click(object sender, System.EventArgs e)
 		{
-			// Toggle settings based on checkboxes
-			bool tempStartWithWindowsCheckbox = startWithWindowsCheckbox.Checked;
-			bool tempAlwaysOnTopCheckbox = alwaysOnTopCheckbox.Checked;
-
 			// Start hotkey capture on the new values
 			// (if the values are different from the current settings)
 			int newKeyboard = (int)Math.Pow(2, hotkeySelectKeyboard.SelectedIndex);
@@ -284,7 +280,7 @@ namespace TurkishDictionary
 			int newMouse = (int)Math.Pow(2, hotkeySelectMouse.SelectedIndex);
 
 			// Applies every choice immediately and writes the file in one step.
-			Settings.ApplyAndSerialize(tempAlwaysOnTopCheckbox, tempStartWithWindowsCheckbox, newKeyboard, newMouse);
+			Settings.ApplyAndSerialize(alwaysOnTopCheckbox.Checked, startWithWindowsCheckbox.Checked, newKeyboard, newMouse);
 			this.Close();
 		}
 	}
