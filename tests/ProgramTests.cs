@@ -14,7 +14,7 @@ namespace TurkishDictionary.Tests
 	/// Each test starts the program's way in a temporary current directory, with the Run value
 	/// put back as it was found.
 	/// </summary>
-	public class JobTests : IDisposable
+	public class ProgramTests : IDisposable
 	{
 		const string RunKey = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run";
 
@@ -25,7 +25,7 @@ namespace TurkishDictionary.Tests
 		private StringWriter console = new StringWriter();
 		private TextWriter oldConsole = Console.Out;
 
-		public JobTests()
+		public ProgramTests()
 		{
 			Directory.CreateDirectory(directory);
 			Directory.SetCurrentDirectory(directory);
